@@ -1,0 +1,46 @@
+using System;
+using EntitySpaces.Interfaces;
+using EntitySpaces.DynamicQuery;
+
+namespace TorvaLor.LiveChat.DataModel
+{
+	[Serializable]
+	[System.Diagnostics.DebuggerDisplay("Query = {Parse()}")]
+	public class MessageQuery : esMessageQuery
+	{
+		/// <summary>
+		/// The alias names this query when it is joined to another.
+		/// </summary>
+		public MessageQuery(string joinAlias)
+		{
+			this.es.JoinAlias = joinAlias;
+		}
+
+		protected override string GetQueryName()
+		{
+			return "MessageQuery";
+		}
+
+		#region Explicit Casts
+		/// <summary>
+		/// Serialises the query to XML so it can be passed as a string.
+		/// </summary>
+		public static explicit operator string(MessageQuery query)
+		{
+			return esDynamicQuerySerializable.SerializeHelper.ToXml(query);
+		}
+
+		/// <summary>
+		/// Rebuilds a query from XML made by the string cast.
+		/// </summary>
+		public static explicit operator MessageQuery(string query)
+		{
+			return (MessageQuery)esDynamicQuerySerializable.SerializeHelper.FromXml(query, typeof(MessageQuery));
+		}
+		#endregion
+
+        public MessageQuery()
+        {
+        }
+	}
+}

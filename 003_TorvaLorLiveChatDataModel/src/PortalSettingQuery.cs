@@ -1,0 +1,48 @@
+using System;
+using EntitySpaces.Interfaces;
+using EntitySpaces.DynamicQuery;
+
+namespace TorvaLor.LiveChat.DataModel
+{
+	[Serializable]
+	[System.Diagnostics.DebuggerDisplay("Query = {Parse()}")]
+	public class PortalSettingQuery : esPortalSettingQuery
+	{
+		public PortalSettingQuery()
+		{
+
+		}
+	
+		/// <summary>
+		/// The alias names this query when it is joined to another.
+		/// </summary>
+		public PortalSettingQuery(string joinAlias)
+		{
+			this.es.JoinAlias = joinAlias;
+		}
+
+		protected override string GetQueryName()
+		{
+			return "PortalSettingQuery";
+		}
+
+		#region Explicit Casts
+		/// <summary>
+		/// Serialises the query to XML so it can be passed as a string.
+		/// </summary>
+		public static explicit operator string(PortalSettingQuery query)
+		{
+			return esDynamicQuerySerializable.SerializeHelper.ToXml(query);
+		}
+
+		/// <summary>
+		/// Rebuilds a query from XML made by the string cast.
+		/// </summary>
+		public static explicit operator PortalSettingQuery(string query)
+		{
+			return (PortalSettingQuery)esDynamicQuerySerializable.SerializeHelper.FromXml(query, typeof(PortalSettingQuery));
+		}
+		#endregion
+		
+	}
+}
