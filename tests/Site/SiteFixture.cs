@@ -18,6 +18,7 @@ namespace Tests.Site
 	public sealed class SiteFixture : IDisposable
 	{
 		private readonly Process process;
+		private readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
 
 		public string Site { get; } = Path.Combine(Path.GetTempPath(), "portal-" + Guid.NewGuid().ToString("N"));
 
@@ -37,8 +38,8 @@ namespace Tests.Site
 			start.EnvironmentVariables["SITE"] = Site;
 			start.EnvironmentVariables["NO_BUILD"] = "1";
 			process = Process.Start(start);
-			process.OutputDataReceived += (s, e) => { };
-			process.ErrorDataReceived += (s, e) => { };
+			process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+			process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
 			process.BeginOutputReadLine();
 			process.BeginErrorReadLine();
 
@@ -56,7 +57,7 @@ namespace Tests.Site
 				catch (WebException)
 				{
 					if (DateTime.Now > deadline || process.HasExited)
-						throw new InvalidOperationException("The site did not start");
+						throw new InvalidOperationException("The site did not start: " + output);
 					Thread.Sleep(500);
 				}
 			}
