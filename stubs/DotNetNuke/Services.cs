@@ -3,6 +3,7 @@
 using System;
 using System.Configuration;
 using System.Linq;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Web;
 
@@ -58,7 +59,12 @@ namespace DotNetNuke.Services.Mail
 					if (!string.IsNullOrEmpty(cc))
 						message.CC.Add(cc);
 					message.IsBodyHtml = string.Equals(bodyType, "HTML", StringComparison.OrdinalIgnoreCase);
-					new SmtpClient().Send(message);
+					// Mono's SmtpClient does not take the delivery method from the config, so it is set here.
+					var settings = (SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+					var client = new SmtpClient { DeliveryMethod = settings.DeliveryMethod };
+					if (settings.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+						client.PickupDirectoryLocation = settings.SpecifiedPickupDirectory.PickupDirectoryLocation;
+					client.Send(message);
 				}
 				return "";
 			}

@@ -13,7 +13,7 @@ namespace Tests.Site
 		public ModuleControlTests(SiteFixture site)
 		{
 			this.site = site;
-			site.Sql("DELETE FROM TorvaLor_LiveChat_Agents; DELETE FROM TorvaLor_LiveChat_Categories; DELETE FROM TorvaLor_LiveChat_Sessions; DELETE FROM TorvaLor_LiveChat_Messages; DELETE FROM TorvaLor_LiveChat_Clients; DELETE FROM TorvaLor_LiveChat_PortalSettings;");
+			site.Reset();
 		}
 
 		[Fact]

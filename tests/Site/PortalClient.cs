@@ -50,7 +50,7 @@ namespace Tests.Site
 			foreach (Match input in Regex.Matches(html, "<input[^>]*>"))
 			{
 				var type = Attribute(input.Value, "type");
-				if (type == "hidden" || type == "text")
+				if ((type == "hidden" || type == "text") && Attribute(input.Value, "name") != null)
 					inputs[Attribute(input.Value, "name")] = Attribute(input.Value, "value") ?? "";
 			}
 			foreach (Match area in Regex.Matches(html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline))

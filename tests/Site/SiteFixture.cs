@@ -82,6 +82,12 @@ namespace Tests.Site
 			}
 		}
 
+		/// <summary>Empties the module's tables, so that each test starts from the seed users alone.</summary>
+		public void Reset()
+		{
+			Sql("DELETE FROM TorvaLor_LiveChat_Agents; DELETE FROM TorvaLor_LiveChat_Categories; DELETE FROM TorvaLor_LiveChat_Sessions; DELETE FROM TorvaLor_LiveChat_Messages; DELETE FROM TorvaLor_LiveChat_Clients; DELETE FROM TorvaLor_LiveChat_PortalSettings;");
+		}
+
 		public object Scalar(string sql, params object[] values)
 		{
 			var table = Sql(sql, values);
