@@ -57,6 +57,7 @@
                 th.onclick = function () {
                     state.order = state.sort == c.sort && state.order == 'asc' ? 'desc' : 'asc';
                     state.sort = c.sort;
+                    state.page = 1;
                     load();
                 };
             }
