@@ -83,26 +83,11 @@ namespace DotNetNuke.Services.Log.EventLog
 	}
 }
 
-namespace DotNetNuke
-{
-	/// <summary>Placeholder of the host's root namespace, which the module imports.</summary>
-	public static class Namespace { }
-}
-
-namespace DotNetNuke.Common.Lists { /// <summary>Placeholder of an imported namespace.</summary>
-	public static class Namespace { } }
-
-namespace DotNetNuke.Common.Utilities { /// <summary>Placeholder of an imported namespace.</summary>
-	public static class Namespace { } }
-
-namespace DotNetNuke.UI.Utilities { /// <summary>Placeholder of an imported namespace.</summary>
-	public static class Namespace { } }
-
-namespace DotNetNuke.Entities.Tabs { /// <summary>Placeholder of an imported namespace.</summary>
-	public static class Namespace { } }
-
-namespace DotNetNuke.Services.Exceptions { /// <summary>Placeholder of an imported namespace.</summary>
-	public static class Namespace { } }
-
-namespace DotNetNuke.Services.Localization { /// <summary>Placeholder of an imported namespace.</summary>
-	public static class Namespace { } }
+// Placeholders of the namespaces that the module imports and uses nothing of.
+namespace DotNetNuke { public static class Namespace { } }
+namespace DotNetNuke.Common.Lists { public static class Namespace { } }
+namespace DotNetNuke.Common.Utilities { public static class Namespace { } }
+namespace DotNetNuke.UI.Utilities { public static class Namespace { } }
+namespace DotNetNuke.Entities.Tabs { public static class Namespace { } }
+namespace DotNetNuke.Services.Exceptions { public static class Namespace { } }
+namespace DotNetNuke.Services.Localization { public static class Namespace { } }
