@@ -34,9 +34,7 @@ namespace EntitySpaces.Core
 		}
 
 		public esConnection Connection { get; } = new esConnection();
-		public esDataRowState RowState { get { return entity.RowState; } }
 		public bool IsAdded { get { return entity.RowState == esDataRowState.Added; } }
-		public bool IsModified { get { return entity.RowState == esDataRowState.Modified; } }
 		public bool IsDeleted { get { return entity.RowState == esDataRowState.Deleted; } }
 		public bool IsLazyLoadDisabled { get; set; }
 		public string spLoadByPrimaryKey { get { return entity.ProviderMetadata.spLoadByPrimaryKey; } }
@@ -115,10 +113,7 @@ namespace EntitySpaces.Core
 			get { return Meta.GetProviderMetadata(es.Connection.ProviderMetadataKey); }
 		}
 
-		public virtual esEntity CreateInstance()
-		{
-			return (esEntity)Activator.CreateInstance(GetType());
-		}
+		public abstract esEntity CreateInstance();
 
 		protected virtual esEntityDebuggerView[] Debug
 		{
