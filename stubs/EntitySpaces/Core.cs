@@ -260,7 +260,7 @@ namespace EntitySpaces.Core
 
 		private void SaveRow()
 		{
-			var table = "\"" + ProviderMetadata.Destination + "\"";
+			var table = esSqliteProvider.Quote(ProviderMetadata.Destination);
 			var parameters = new List<object>();
 			var columns = Meta.Columns.ToList();
 
@@ -271,7 +271,7 @@ namespace EntitySpaces.Core
 					parameters.AddRange(set.Select(c => current[c.Name]));
 					var sql = set.Count == 0
 						? "INSERT INTO " + table + " DEFAULT VALUES"
-						: "INSERT INTO " + table + " (" + string.Join(", ", set.Select(c => "\"" + c.Name + "\"")) + ") VALUES (" + string.Join(", ", set.Select((c, i) => "@p" + i)) + ")";
+						: "INSERT INTO " + table + " (" + string.Join(", ", set.Select(c => esSqliteProvider.Quote(c.Name))) + ") VALUES (" + string.Join(", ", set.Select((c, i) => "@p" + i)) + ")";
 					var rowId = esSqliteProvider.Execute(es.Connection, sql, parameters);
 					var auto = columns.FirstOrDefault(c => c.IsAutoIncrement);
 					if (auto != null && GetValue(auto.Name) == null)
@@ -284,7 +284,7 @@ namespace EntitySpaces.Core
 					if (changed.Count > 0)
 					{
 						parameters.AddRange(changed.Select(c => current[c.Name]));
-						var assignments = string.Join(", ", changed.Select((c, i) => "\"" + c.Name + "\" = @p" + i));
+						var assignments = string.Join(", ", changed.Select((c, i) => esSqliteProvider.Quote(c.Name) + " = @p" + i));
 						esSqliteProvider.Execute(es.Connection, "UPDATE " + table + " SET " + assignments + " WHERE " + ByKey(original, parameters), parameters);
 					}
 					AcceptChanges();
@@ -303,7 +303,7 @@ namespace EntitySpaces.Core
 		private void Reload()
 		{
 			var parameters = new List<object>();
-			var select = "SELECT * FROM \"" + ProviderMetadata.Source + "\" WHERE " + ByKey(current, parameters);
+			var select = "SELECT * FROM " + esSqliteProvider.Quote(ProviderMetadata.Source) + " WHERE " + ByKey(current, parameters);
 			var rows = esSqliteProvider.Fill(es.Connection, select, parameters);
 			if (rows.Rows.Count > 0)
 				Populate(rows.Rows[0]);
@@ -319,7 +319,7 @@ namespace EntitySpaces.Core
 				object value;
 				values.TryGetValue(k.Name, out value);
 				parameters.Add(value);
-				return "\"" + k.Name + "\" = @p" + (parameters.Count - 1);
+				return esSqliteProvider.Quote(k.Name) + " = @p" + (parameters.Count - 1);
 			}));
 		}
 

@@ -287,17 +287,12 @@ namespace EntitySpaces.Interfaces
 
 		internal string ColumnSql(string columnName)
 		{
-			return Quote(Alias) + "." + Quote(columnName);
+			return esSqliteProvider.Quote(Alias) + "." + esSqliteProvider.Quote(columnName);
 		}
 
 		private string FromSql()
 		{
-			return Quote(TableName) + (es.JoinAlias != null ? " " + Quote(es.JoinAlias) : "");
-		}
-
-		private static string Quote(string name)
-		{
-			return "\"" + name.Replace("\"", "\"\"") + "\"";
+			return esSqliteProvider.Quote(TableName) + (es.JoinAlias != null ? " " + esSqliteProvider.Quote(es.JoinAlias) : "");
 		}
 
 		private static string Bind(esComparison comparison, List<object> parameters)
@@ -321,9 +316,9 @@ namespace EntitySpaces.Interfaces
 		{
 			var sql = new StringBuilder("SELECT ");
 			if (selected.Count == 0)
-				sql.Append(joins.Count > 0 ? Quote(Alias) + ".*" : "*");
+				sql.Append(joins.Count > 0 ? esSqliteProvider.Quote(Alias) + ".*" : "*");
 			else
-				sql.Append(string.Join(", ", selected.Select(s => s is esDynamicQuery ? Quote(((esDynamicQuery)s).Alias) + ".*" : ((esQueryItem)s).Sql)));
+				sql.Append(string.Join(", ", selected.Select(s => s is esDynamicQuery ? esSqliteProvider.Quote(((esDynamicQuery)s).Alias) + ".*" : ((esQueryItem)s).Sql)));
 			sql.Append(" FROM ").Append(FromSql());
 			foreach (var join in joins)
 				sql.Append(" INNER JOIN ").Append(join.Joined.FromSql()).Append(" ON ").Append(Bind(join.Condition, parameters));

@@ -14,6 +14,12 @@ namespace EntitySpaces.Core
 		/// <summary>Dates are stored as text in this form, which sorts and compares as time does.</summary>
 		internal const string DateFormat = "yyyy-MM-dd HH:mm:ss.fff";
 
+		/// <summary>A table, alias or column name as a quoted SQL identifier.</summary>
+		internal static string Quote(string name)
+		{
+			return "\"" + name.Replace("\"", "\"\"") + "\"";
+		}
+
 		internal static DataTable Fill(esConnection connection, string sql, List<object> parameters)
 		{
 			return Run(connection, sql, parameters, command =>
