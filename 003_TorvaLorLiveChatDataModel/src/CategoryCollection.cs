@@ -116,7 +116,6 @@ namespace TorvaLor.LiveChat.DataModel
         public List<Category> SortByParentTree()
         {
             var catStack = new List<Category>();
-            var result = new List<Category>();
 
             foreach (var category in this)
             {
@@ -125,19 +124,13 @@ namespace TorvaLor.LiveChat.DataModel
             // Sorting by name first makes siblings, and the roots taken in turn, come out
             // alphabetical.
             catStack = catStack.OrderBy(c => c.Name).ToList();
-            while (catStack.Count > 0)
+            // The roots are the categories whose parent is not in the list.
+            var result = catStack.FindAll(c => !catStack.Exists(p => p.CategoryId == c.ParentCategoryId));
+            // Each category's children go right after it, before the category that follows it is
+            // taken, so the tree is listed depth first and each category once.
+            for (var i = 0; i < result.Count; i++)
             {
-                if (!result.Contains(catStack[0]))
-                {
-                    result.Add(catStack[0]);
-                }
-                // Each category's children go right after it. A child already placed under an
-                // earlier parent is added again, and one whose parent comes later in name order is
-                // moved.
-                result.InsertRange(result.IndexOf(catStack[0]) + 1,
-                                   catStack.FindAll(c => c.ParentCategoryId == catStack[0].CategoryId).OrderBy(
-                                       c => c.Name));
-                catStack.RemoveAt(0);
+                result.InsertRange(i + 1, catStack.FindAll(c => c.ParentCategoryId == result[i].CategoryId));
             }
 
             return result;

@@ -82,10 +82,12 @@ namespace Tests.DataModel
 			var tracking = AddCategory("Tracking", shipping);
 			AddCategory("Returns", products);
 			var sales = AddCategory("Sales");
+			var billing = AddCategory("Billing", sales);
+			AddCategory("Adjustments", billing);
 
 			var all = new CategoryCollection();
 			all.LoadAll();
-			Assert.Equal(new[] { "Products", "Returns", "Shipping", "Tracking", "Sales" }, all.SortByParentTree().Select(c => c.Name));
+			Assert.Equal(new[] { "Products", "Returns", "Shipping", "Tracking", "Sales", "Billing", "Adjustments" }, all.SortByParentTree().Select(c => c.Name));
 			Assert.Equal("\u00a0\u00a0\u00a0\u00a0\u00a0\u00a0\u00a0\u00a0Tracking", tracking.GetTreeName());
 			Assert.Equal("Sales", sales.GetTreeName());
 			Assert.Equal("Products > Shipping > Tracking", tracking.GetFullPath());
