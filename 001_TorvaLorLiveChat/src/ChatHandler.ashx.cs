@@ -213,7 +213,7 @@ namespace TorvaLor.LiveChat
                     <b>Agent Email:</b> {3}
                 </p>
                 <p>
-                    <b>Client Name:</b> {4}{5}<br />
+                    <b>Client Name:</b> {4} {5}<br />
                     <b>Client Email:</b> {6}<br />
                     <b>Client Ip:</b> {7}
                 </p>

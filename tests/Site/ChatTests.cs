@@ -208,6 +208,7 @@ namespace Tests.Site
 			Assert.True((bool)sent["success"], (string)sent["result"]);
 			var message = File.ReadAllText(Assert.Single(Directory.GetFiles(mail)));
 			Assert.Contains("boss@example.com", message);
+			Assert.Contains("Client Name:</b> Nina North<br />", message);
 			Assert.Contains("Chat transcription", message);
 			Assert.Contains("Nina N: Thanks", message.Replace("=\r\n", "").Replace("=\n", ""));
 		}
