@@ -139,6 +139,7 @@ namespace TorvaLor.LiveChat
             if (session.LoadByPrimaryKey(sessionId))
             {
                 session.IsActive = false;
+                session.ModifiedDate = DateTime.Now;
                 session.Save();
             }
 

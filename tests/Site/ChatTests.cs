@@ -184,6 +184,8 @@ namespace Tests.Site
 			Assert.Contains("Asked for the bill", visitor.Get(Module + "QueueHandler.ashx?portalId=0"));
 
 			Assert.True((bool)JObject.Parse(Chat("CloseSession", "SessionId=" + sessionId))["success"]);
+			var dates = site.Sql("SELECT CreatedDate, ModifiedDate FROM TorvaLor_LiveChat_Sessions WHERE SessionId = @p0", sessionId).Rows[0];
+			Assert.True((DateTime)dates["ModifiedDate"] > (DateTime)dates["CreatedDate"]);
 			Assert.Equal(1L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages WHERE SessionId = @p0 AND Body = 'The chat session has been closed.'", sessionId));
 			var reload = JObject.Parse(Chat("ReloadQueue", "AgentId=" + agentId + "&SessionIds=" + sessionId));
 			Assert.Equal("", (string)reload["sessionIds"]);
