@@ -43,6 +43,23 @@ namespace Tests.DALVETRO
 		}
 
 		[Fact]
+		public void TimeEntriesParseTheSameUnderACommaDecimalCulture()
+		{
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo( "de-DE" );
+			try
+			{
+				var entry = Assert.Single( BasecampXmlParser.ParseTimeEntryList( "<time-entries><time-entry><id>3</id><project-id>4</project-id><person-id>5</person-id><date>2026-01-02</date><hours>1.5</hours></time-entry></time-entries>" ) );
+				Assert.Equal( 1.5m, entry.Hours );
+				Assert.Equal( new DateTime( 2026, 1, 2 ), entry.Date );
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
+		[Fact]
 		public void MalformedXmlThrows()
 		{
 			Assert.Throws<XmlException>( () => BasecampXmlParser.ParseCompanyList( "<companies><company>" ) );

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -74,12 +75,12 @@ namespace DALVETRO.Integration.Basecamp
 					Id                = Convert.ToInt32( c.Element( "id" ).Value ),
 					ProjectId		  = Convert.ToInt32( c.Element( "project-id" ).Value ),
 					PersonId		  = Convert.ToInt32( c.Element( "person-id" ).Value ),
-					Date              = DateTime.Parse( c.Element( "date" ).Value ),
-					Hours 						= decimal.Parse( c.Element( "hours" ).Value ),
+					Date              = DateTime.Parse( c.Element( "date" ).Value, CultureInfo.InvariantCulture ),
+					Hours 						= decimal.Parse( c.Element( "hours" ).Value, CultureInfo.InvariantCulture ),
 					Description       = c.Element( "description" ) != null ? c.Element( "description" ).Value : ""
 		    });
-			// DateTime.Parse and decimal.Parse use the current culture, so a date or hours value
-			// such as "1.5" can parse differently or fail under another thread culture.
+			// DateTime.Parse and decimal.Parse use the invariant culture, so a date or hours value
+			// such as "1.5" parses the same under any thread culture.
 			var timeEntries = xmlRoot.Descendants( "time-entry" ).Select( selectFunc );
 			return timeEntries.ToList();
 
