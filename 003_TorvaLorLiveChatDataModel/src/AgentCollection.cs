@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EntitySpaces.DynamicQuery;
+using EntitySpaces.Interfaces;
 
 namespace TorvaLor.LiveChat.DataModel
 {
@@ -59,13 +61,30 @@ namespace TorvaLor.LiveChat.DataModel
             a.Where(a.PortalId == searchCriteria.PortalId);
             var items = searchCriteria.Query.Split(' ');
             foreach (var item in items)
-                a.And(String.Format("{0} LIKE '%{1}%'", searchCriteria.QueryColumns, item.Replace("'", "''")));
-            a.OrderBy(searchCriteria.SortColumn, searchCriteria.SortDirection);
+                a.And(GetColumn(searchCriteria.QueryColumns, a, u).Like("%" + item + "%"));
+            var sortColumn = GetColumn(searchCriteria.SortColumn, a, u);
+            a.OrderBy(searchCriteria.SortDirection == esOrderByDirection.Descending ? sortColumn.Descending : sortColumn.Ascending);
 
             var coll = new AgentCollection();
             coll.Load(a);
 
             return coll.ToList();
+        }
+
+        /// <summary>
+        /// The grid's "a.Column" or "u.Column" name as that column of the agent or user query;
+        /// matching ignores case, and an unknown name throws.
+        /// </summary>
+        private static esQueryItem GetColumn(string name, AgentQuery a, UserQuery u)
+        {
+            foreach (esColumnMetadata column in AgentMetadata.Meta().Columns)
+                if (string.Equals("a." + column.Name, name, StringComparison.OrdinalIgnoreCase))
+                    return new esQueryItem(a, column.Name, esSystemType.String);
+            foreach (esColumnMetadata column in UserMetadata.Meta().Columns)
+                if (string.Equals("u." + column.Name, name, StringComparison.OrdinalIgnoreCase))
+                    return new esQueryItem(u, column.Name, esSystemType.String);
+
+            throw new ArgumentException("Unknown column: " + name);
         }
 
         public AgentCollection()

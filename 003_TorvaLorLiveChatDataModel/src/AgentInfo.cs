@@ -21,7 +21,7 @@ namespace TorvaLor.LiveChat.DataModel
 
         public string ShortName
         {
-            get { return String.Format("{0} {1}", _user.FirstName, _user.LastName.Substring(0, 1)); }
+            get { return String.Format("{0} {1}", _user.FirstName, String.IsNullOrEmpty(_user.LastName) ? String.Empty : _user.LastName.Substring(0, 1)); }
         }
 
         private readonly User _user = new User();

@@ -92,8 +92,8 @@ namespace TorvaLor.LiveChat.DataModel
 		
 		static private void CategoryCollectionByParentCategoryId_Delegate(esPrefetchParameters data)
 		{
- 			// The prefetch alias named parent here joins rows whose ParentCategoryId equals the
- 			// current level's CategoryId, so it walks down to child categories.
+ 			// The child categories (me) are joined to their parent, whose CategoryId equals the
+ 			// child's ParentCategoryId, as the other prefetches join to their parent.
  			CategoryQuery parent = new CategoryQuery(data.NextAlias());
 			CategoryQuery me = data.You != null ? data.You as CategoryQuery : new CategoryQuery(data.NextAlias());
 
@@ -102,7 +102,7 @@ namespace TorvaLor.LiveChat.DataModel
 				data.Root = me;
 			}
  
- 			data.Root.InnerJoin(parent).On(parent.ParentCategoryId == me.CategoryId);
+ 			data.Root.InnerJoin(parent).On(parent.CategoryId == me.ParentCategoryId);
 
 			data.You = parent;
 		}				

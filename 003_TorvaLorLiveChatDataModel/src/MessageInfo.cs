@@ -53,8 +53,8 @@ namespace TorvaLor.LiveChat.DataModel
                 if (client.LoadByPrimaryKey(Convert.ToInt32(message.ClientId)))
                 {
                     // Client names show as first name plus last initial, e.g. "Anna Smith" becomes
-                    // "Anna S". An empty LastName makes Substring throw.
-                    Name = String.Format("{0} {1}", client.FirstName, client.LastName.Substring(0, 1));
+                    // "Anna S"; an empty LastName leaves "Anna ".
+                    Name = String.Format("{0} {1}", client.FirstName, String.IsNullOrEmpty(client.LastName) ? String.Empty : client.LastName.Substring(0, 1));
                 }
             }
         }

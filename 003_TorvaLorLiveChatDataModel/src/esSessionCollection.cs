@@ -78,11 +78,9 @@ namespace TorvaLor.LiveChat.DataModel
 		{
 			query.OnLoadDelegate = base.OnQueryLoaded;
 			
-			// Reads the field rather than the parameter, so the caller must assign this.query
-			// first, as every caller here does.
-			if (!this.query.es2.HasConnection)
+			if (!query.es2.HasConnection)
 			{
-				this.query.es2.Connection = ((IEntityCollection)this).Connection;
+				query.es2.Connection = ((IEntityCollection)this).Connection;
 			}
 		}
 		

@@ -183,6 +183,19 @@ namespace Tests.DataModel
 		}
 
 		[Fact]
+		public void ShortNamesOfAnEmptyLastNameHaveNoInitial()
+		{
+			database.Execute("INSERT INTO Users (UserID, Username, FirstName, LastName, DisplayName) VALUES (5, 'dana', 'Dana', '', 'Dana');");
+			var agent = new Agent { PortalId = 0, UserId = 5 };
+			agent.Save();
+			Assert.Equal("Dana ", new AgentInfo(agent).ShortName);
+			Assert.Equal(" ", new AgentInfo(new Agent { PortalId = 0 }).ShortName);
+			var client = Client.Create(0, -1, "Anna", "", "anna@example.com", "127.0.0.1");
+			Message.AddMessage(0, 4, null, client.ClientId, "hello");
+			Assert.Equal("Anna ", new MessageInfo(MessageCollection.GetMessagesAfterMessageId(0, 4, 0).Single()).Name);
+		}
+
+		[Fact]
 		public void SessionStateLastMessageIdIsTheLastMessagesOrTheGivenId()
 		{
 			Message.AddMessage(0, 4, null, 1, "hello");
