@@ -24,7 +24,7 @@ namespace TorvaLor.LiveChat
             // Must be logged in and an agent
             if (!Agent.IsAgent(this.UserId))
             {
-                Response.Redirect(string.Format("/DesktopModules/{0}/ClientChat.aspx", ModuleSettings.FolderName));
+                Response.Redirect(string.Format("{0}/DesktopModules/{1}/ClientChat.aspx", DotNetNuke.Common.Globals.ApplicationPath, ModuleSettings.FolderName));
             }
         }
 
@@ -59,7 +59,7 @@ namespace TorvaLor.LiveChat
 
             // Fill in hidden fields for js agent chat code to use
             this.hidAgentId.Value = agent.AgentId.ToString();
-            this.hidChatPageWebPath.Value = this.ChatPageWebPath;
+            this.hidChatPageWebPath.Value = DotNetNuke.Common.Globals.ApplicationPath + this.ChatPageWebPath;
             this.hidIp.Value = Request.UserHostAddress;
             this.hidPortalId.Value = this.PortalId.ToString();
             this.hidUserId.Value = this.UserId.ToString();

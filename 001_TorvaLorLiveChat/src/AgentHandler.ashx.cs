@@ -76,7 +76,7 @@ namespace TorvaLor.LiveChat
 
                 rows += string.Format("{{\"id\":{0}, \"cell\":[\"{1}\",\"{2}\",\"{3}\"]}}",
                                      agent.AgentId,
-                                     string.Format("{0} {1}", dnnUser.FirstName, dnnUser.LastName),
+                                     HttpUtility.JavaScriptStringEncode(string.Format("{0} {1}", dnnUser.FirstName, dnnUser.LastName)),
                                      Convert.ToDateTime(agent.CreatedDate).ToShortDateString(),
                                      Convert.ToBoolean(agent.IsLoggedIn) ? "Logged in" : "Logged out"
                     );
@@ -86,7 +86,7 @@ namespace TorvaLor.LiveChat
             // Wire it together
             json += string.Format("{{ \"page\": {0}, \"total\": {1}, \"rows\": [{2}]}}",
                                   searchCriteria.PageNumber,
-                                  totalWithUsers,
+                                  total,
                                   rows);
 
             return json;
@@ -94,6 +94,7 @@ namespace TorvaLor.LiveChat
 
         private static void InitializeProvider()
         {
+            lock (EntitySpaces.Interfaces.esConfigSettings.ConnectionInfo)
             if (EntitySpaces.Interfaces.esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 // Get the handle to the section

@@ -69,8 +69,8 @@ namespace TorvaLor.LiveChat
 
                 rows += string.Format("{{\"id\":{0}, \"cell\":[\"{1}\",\"{2}\"]}}",
                                      category.CategoryId,
-                                     category.Name,
-                                     category.GetFullPath()
+                                     HttpUtility.JavaScriptStringEncode(category.Name),
+                                     HttpUtility.JavaScriptStringEncode(category.GetFullPath())
                     );
             }
 
@@ -85,6 +85,7 @@ namespace TorvaLor.LiveChat
 
         private static void InitializeProvider()
         {
+            lock (EntitySpaces.Interfaces.esConfigSettings.ConnectionInfo)
             if (EntitySpaces.Interfaces.esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 // Get the handle to the section

@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Web;
 using System.Web.Services;
+using System.Web.Security;
 using System.Web.SessionState;
 using System.Configuration;
 
@@ -13,6 +14,7 @@ using EntitySpaces.LoaderMT;
 using TorvaLor.LiveChat.DataModel;
 
 using DotNetNuke.Entities.Portals;
+using DotNetNuke.Entities.Users;
 using DotNetNuke.Services.Mail;
 
 using Newtonsoft.Json;
@@ -51,6 +53,12 @@ namespace TorvaLor.LiveChat
 			Response.ContentType = "text/plain";
 
 			string json = String.Empty;
+
+            if (!IsAllowed(Request.Params))
+            {
+                Response.StatusCode = 403;
+                return;
+            }
 
             switch (Request.Params["Action"])
             {
@@ -97,6 +105,51 @@ namespace TorvaLor.LiveChat
 			Response.Flush();
 		}
 
+        /// <summary>
+        /// Any caller may create a session. A signed-in agent acts as itself: an AgentId given
+        /// must be its own. Anyone else reads, closes and posts as its client to the session of
+        /// the client that the client id cookie names, and does nothing else.
+        /// </summary>
+        private static bool IsAllowed(NameValueCollection parms)
+        {
+            string action = parms["Action"];
+            if (action == "CreateSession")
+                return true;
+
+            Agent agent = Agent.LoadByUserId(UserController.GetCurrentUserInfo().UserID);
+            if (agent.AgentId != null && parms["ClientId"] == null)
+                return parms["AgentId"] == null || parms["AgentId"] == agent.AgentId.ToString();
+
+            int clientId = GetClientId(HttpContext.Current.Request);
+            Session session = new Session();
+            return parms["AgentId"] == null
+                && (action == "GetSessionState" || action == "CloseSession" || (action == "PostMessage" && parms["ClientId"] == clientId.ToString()))
+                && session.LoadByPrimaryKey(Convert.ToInt32(parms["SessionId"])) && session.ClientId == clientId;
+        }
+
+        /// <summary>
+        /// The client that the client id cookie, as CreateSession issued it, names; -1 when there
+        /// is none or it was not issued here.
+        /// </summary>
+        public static int GetClientId(HttpRequest request)
+        {
+            HttpCookie cookie = request.Cookies["TorvaLorLiveChatClientId"];
+            FormsAuthenticationTicket ticket = null;
+            try
+            {
+                ticket = cookie != null ? FormsAuthentication.Decrypt(cookie.Value) : null;
+            }
+            catch (ArgumentException)
+            {
+                // An empty value names no client.
+            }
+            catch (FormatException)
+            {
+                // Nor does a value that was not issued here.
+            }
+            return ticket != null ? Convert.ToInt32(ticket.Name) : -1;
+        }
+
         private static string BuildTranscriptString(int sessionId)
         {
             string transcript = String.Empty;
@@ -141,9 +194,8 @@ namespace TorvaLor.LiveChat
                 session.IsActive = false;
                 session.ModifiedDate = DateTime.Now;
                 session.Save();
+                Message.AddMessage(Convert.ToInt32(session.PortalId), sessionId, null, null, "The chat session has been closed.");
             }
-
-            Message.AddMessage(Convert.ToInt32(session.PortalId), sessionId, null, null, "The chat session has been closed.");
 
             json = JsonConvert.SerializeObject(new { success = session.IsActive != null ? !(bool)session.IsActive : (bool?)null, sessionId = session.SessionId });
 
@@ -183,6 +235,9 @@ namespace TorvaLor.LiveChat
             }
 
             Session session = Session.Create(portalId, categoryId, Convert.ToInt32(client.ClientId), urlReferrer, question, notes);
+            HttpCookie cookie = new HttpCookie("TorvaLorLiveChatClientId", FormsAuthentication.Encrypt(new FormsAuthenticationTicket(client.ClientId.ToString(), true, 525600)));
+            cookie.Expires = DateTime.Now.AddYears(1);
+            HttpContext.Current.Response.Cookies.Add(cookie);
 
             string welcomeMessage = PortalSetting.Get(portalId, PortalSettingNames.WelcomeMessage);
 
@@ -206,6 +261,7 @@ namespace TorvaLor.LiveChat
 
             Session session = new Session();
             session.LoadByPrimaryKey(sessionId);
+            User agentUser = session.AgentId != null ? session.UpToAgentByAgentId.UpToUserByUserId : new User();
 
             string messageBody = String.Format(@"
                 <p>
@@ -235,10 +291,10 @@ namespace TorvaLor.LiveChat
                     {12}
                 </p>
                 ",
-                session.UpToAgentByAgentId.UpToUserByUserId.Username,
-                session.UpToAgentByAgentId.UpToUserByUserId.FirstName,
-                session.UpToAgentByAgentId.UpToUserByUserId.LastName,
-                session.UpToAgentByAgentId.UpToUserByUserId.Email,
+                agentUser.Username,
+                agentUser.FirstName,
+                agentUser.LastName,
+                agentUser.Email,
                 session.UpToClientByClientId.FirstName,
                 session.UpToClientByClientId.LastName,
                 session.UpToClientByClientId.Email,
@@ -356,7 +412,7 @@ namespace TorvaLor.LiveChat
                 session.Save();
             }
 
-            json = JsonConvert.SerializeObject(new { success = session != null, returningSession = returningSession, session = new SessionInfo(session) });
+            json = JsonConvert.SerializeObject(new { success = session.SessionId != null, returningSession = returningSession, session = new SessionInfo(session) });
 
             return json;
         }
@@ -392,6 +448,7 @@ namespace TorvaLor.LiveChat
 
         private static void InitializeEntitySpaces()
         {
+            lock (esConfigSettings.ConnectionInfo)
             if (esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 esConfigSettings ef = esConfigSettings.ConnectionInfo;
@@ -470,7 +527,7 @@ namespace TorvaLor.LiveChat
                 session.Save();
             }
 
-            json = JsonConvert.SerializeObject(new { success = session != null, sessionId = sessionId });
+            json = JsonConvert.SerializeObject(new { success = session.SessionId != null, sessionId = sessionId });
 
             return json;
         }
@@ -546,7 +603,7 @@ namespace TorvaLor.LiveChat
                 session.Save();
             }
 
-            json = JsonConvert.SerializeObject(new { success = session != null, sessionId = session.SessionId });
+            json = JsonConvert.SerializeObject(new { success = session.SessionId != null, sessionId = session.SessionId });
 
             return json;
         }

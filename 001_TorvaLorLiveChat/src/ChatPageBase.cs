@@ -49,6 +49,7 @@ namespace TorvaLor.LiveChat
 
         private static void InitializeProvider()
         {
+            lock (esConfigSettings.ConnectionInfo)
             if (esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 esConfigSettings cs = esConfigSettings.ConnectionInfo;

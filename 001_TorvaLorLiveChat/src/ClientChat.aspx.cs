@@ -42,9 +42,10 @@ namespace TorvaLor.LiveChat
                 IncludeJS();
 
                 int? mid = null;
-                if (Request.Params["mid"] != null)
+                int parsedMid;
+                if (int.TryParse(Request.Params["mid"], out parsedMid))
                 {
-                    mid = Convert.ToInt32(Request.Params["mid"]);
+                    mid = parsedMid;
                 }
 
                 if (mid != null && mid > 0)
@@ -108,11 +109,10 @@ namespace TorvaLor.LiveChat
         {
             LoadCategoryDropDownList();
 
-            int clientId = (Request.Cookies["TorvaLorLiveChatClientId"] != null)
-                ? Convert.ToInt32(Request.Cookies["TorvaLorLiveChatClientId"].Value) : -1;
+            int clientId = ChatHandler.GetClientId(Request);
 
             var client = new Client();
-            hidChatPageWebPath.Value = ChatPageWebPath;
+            hidChatPageWebPath.Value = Globals.ApplicationPath + ChatPageWebPath;
             hidClientId.Value = clientId.ToString();
             hidIp.Value = Request.UserHostAddress;
             hidPortalId.Value = PortalId.ToString();

@@ -45,6 +45,9 @@ namespace TorvaLor.LiveChat
 
         private void Delete()
         {
+            if (!BelongsToPortal(Category.Load(_categoryId)))
+                return;
+
             var deleteChildCategories = new CategoryCollection();
             deleteChildCategories.LoadAll();
 
@@ -59,6 +62,13 @@ namespace TorvaLor.LiveChat
             var categoryParent = Category.Load(_categoryId);
             categoryParent.MarkAsDeleted();
             categoryParent.Save();
+        }
+
+        private bool BelongsToPortal(Category category)
+        {
+            // A null id means a new category; an existing one may only be changed or deleted
+            // from its own portal.
+            return !_categoryId.HasValue || category.PortalId == PortalId;
         }
 
         private void LoadCategoryDropDownList()
@@ -122,6 +132,8 @@ namespace TorvaLor.LiveChat
             
             // Attempt to load Category for updating
             var category = Category.Load(_categoryId);
+            if (!BelongsToPortal(category))
+                return;
             category.PortalId = PortalId;
             category.ParentCategoryId = parentCategoryId;
             category.Name = txtCategoryName.Text;

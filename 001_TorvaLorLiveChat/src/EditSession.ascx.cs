@@ -106,6 +106,9 @@ namespace TorvaLor.LiveChat
 
         private void Delete()
         {
+            if (DataModel.Session.Load(_sessionId).PortalId != PortalId)
+                return;
+
             MessageQuery q = new MessageQuery();
             q.Where(q.SessionId == _sessionId);
             MessageCollection c = new MessageCollection();
@@ -169,6 +172,8 @@ namespace TorvaLor.LiveChat
         private void Save()
         {
             Session s = DataModel.Session.Load(_sessionId);
+            if (s.PortalId != PortalId)
+                return;
             s.Notes = txtNotes.Text;
             s.Save();
         }

@@ -65,6 +65,7 @@ namespace TorvaLor.LiveChat
         }
         private static void InitializeProvider()
         {
+            lock (esConfigSettings.ConnectionInfo)
             if (esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 esConfigSettings cs = esConfigSettings.ConnectionInfo;
@@ -118,7 +119,7 @@ namespace TorvaLor.LiveChat
 
                 target += "?mid=" + ModuleId;
                 lnkChat.Text = PortalSetting.Get(PortalId, PortalSettingNames.ChatOnlineMessage) ?? "Live Chat";
-                lnkChat.NavigateUrl = string.Format("{0}{1}", ModuleWebPath, target);
+                lnkChat.NavigateUrl = string.Format("{0}{1}{2}", Globals.ApplicationPath, ModuleWebPath, target);
                 lnkChat.CssClass += " online";
                 hidHeight.Value = height.ToString();
                 hidWidth.Value = width.ToString();

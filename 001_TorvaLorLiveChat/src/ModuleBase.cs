@@ -26,6 +26,7 @@ namespace TorvaLor.LiveChat
 
         private static void InitializeProvider()
         {
+            lock (esConfigSettings.ConnectionInfo)
             if (esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 esConfigSettings cs = esConfigSettings.ConnectionInfo;
@@ -57,7 +58,7 @@ namespace TorvaLor.LiveChat
         protected bool IsAuthenticatedEditor()
         {
             string symbol;
-            string[] stringArray = ModuleConfiguration.AuthorizedEditRoles.Split(new[] { ',' });
+            string[] stringArray = ModuleConfiguration.AuthorizedEditRoles.Split(new[] { ';' });
             for (int i = 0; i < stringArray.Length; i++)
             {
                 symbol = stringArray[i];

@@ -56,9 +56,9 @@ namespace TorvaLor.LiveChat
                 rows += string.Format("{{id:{0},cell:['{1}','{2}','{3}', '{4}']}}", 
                     session.SessionId,
                     Convert.ToDateTime(session.CreatedDate),
-                    string.Format("{0} {1}", session.UpToClientByClientId.FirstName, session.UpToClientByClientId.LastName).Replace("'", "\\'"),
-                    (session.UpToCategoryByCategoryId.Name ?? string.Empty).Replace("'", "\\'"), 
-                    Elipsis(session.Notes, 40).Replace("\n", " ").Replace("\r", " ").Replace("'", "\\'"));
+                    HttpUtility.JavaScriptStringEncode(string.Format("{0} {1}", session.UpToClientByClientId.FirstName, session.UpToClientByClientId.LastName)),
+                    HttpUtility.JavaScriptStringEncode(session.UpToCategoryByCategoryId.Name ?? string.Empty), 
+                    HttpUtility.JavaScriptStringEncode(Elipsis(session.Notes, 40).Replace("\n", " ").Replace("\r", " ")));
             }
 
 
@@ -78,6 +78,7 @@ namespace TorvaLor.LiveChat
         }
         private static void InitializeProvider()
         {
+            lock (esConfigSettings.ConnectionInfo)
             if (esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 esConfigSettings cs = esConfigSettings.ConnectionInfo;

@@ -88,7 +88,7 @@ namespace TorvaLor.LiveChat
                                      session.SessionId,
                                      Convert.ToDateTime(session.CreatedDate),
                                      Convert.ToBoolean(session.IsActive) ? "" : Convert.ToDateTime(session.ModifiedDate).ToString(),
-                                     string.Format("{0} {1}", firstName, lastName) ,
+                                     HttpUtility.JavaScriptStringEncode(string.Format("{0} {1}", firstName, lastName)) ,
                                      Convert.ToBoolean(session.IsActive) ? "Open" : "Closed"
                     );
             }
@@ -104,6 +104,7 @@ namespace TorvaLor.LiveChat
 
         private static void InitializeProvider()
         {
+            lock (EntitySpaces.Interfaces.esConfigSettings.ConnectionInfo)
             if (EntitySpaces.Interfaces.esConfigSettings.ConnectionInfo.Default != "SiteSqlServer")
             {
                 // Get the handle to the section

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Web;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -13,6 +14,7 @@ namespace Tests.Site
 		private const string Module = "DesktopModules/TorvaLor-LiveSupport/";
 		private readonly SiteFixture site;
 		private readonly PortalClient visitor;
+		private PortalClient agentConsole;
 
 		public ChatTests(SiteFixture site)
 		{
@@ -21,25 +23,27 @@ namespace Tests.Site
 			visitor = new PortalClient(site.BaseUrl);
 		}
 
-		/// <summary>An agent for alice, logged in through ChatHandler as the agent console does.</summary>
+		/// <summary>An agent for alice, logged in through ChatHandler by alice's agent console.</summary>
 		private int LoggedInAgent()
 		{
 			site.Sql("INSERT INTO TorvaLor_LiveChat_Agents (PortalId, UserId) VALUES (0, 2)");
 			var agentId = Convert.ToInt32(site.Scalar("SELECT MAX(AgentId) FROM TorvaLor_LiveChat_Agents"));
-			Chat("LoginAgent", "AgentId=" + agentId);
+			agentConsole = new PortalClient(site.BaseUrl, "alice");
+			Chat("LoginAgent", "AgentId=" + agentId, agentConsole);
 			return agentId;
 		}
 
-		private string Chat(string action, string parameters)
+		/// <summary>A ChatHandler action from the visitor, or from the given client.</summary>
+		private string Chat(string action, string parameters, PortalClient client = null)
 		{
-			return visitor.Get(Module + "ChatHandler.ashx?Action=" + action + "&PortalId=0&" + parameters);
+			return (client ?? visitor).Get(Module + "ChatHandler.ashx?Action=" + action + "&PortalId=0&" + parameters);
 		}
 
 		private JObject CreateSession(string email = "nina@example.com", string firstName = "Nina")
 		{
 			site.Sql("INSERT INTO TorvaLor_LiveChat_Categories (PortalId, Name) SELECT 0, 'General' WHERE NOT EXISTS (SELECT 1 FROM TorvaLor_LiveChat_Categories)");
 			var categoryId = site.Scalar("SELECT MIN(CategoryId) FROM TorvaLor_LiveChat_Categories");
-			return JObject.Parse(Chat("CreateSession", "UserId=-1&ClientId=-1&FirstName=" + firstName + "&LastName=North&Email=" + HttpUtility.UrlEncode(email)
+			return JObject.Parse(Chat("CreateSession", "UserId=-1&ClientId=-1&FirstName=" + HttpUtility.UrlEncode(firstName) + "&LastName=North&Email=" + HttpUtility.UrlEncode(email)
 				+ "&Ip=10.0.0.9&CategoryId=" + categoryId + "&Question=" + HttpUtility.UrlEncode("Where is my bill?") + "&UrlReferrer=" + HttpUtility.UrlEncode("http://example.com/help")));
 		}
 
@@ -113,6 +117,14 @@ namespace Tests.Site
 
 			visitor.Get(Module + "ClientChat.aspx?mid=2");
 			Assert.Equal(2L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Sessions WHERE ClientId = @p0 AND IsActive = 1", clientId));
+			Assert.Equal(clientId.ToString(), PortalClient.Inputs(visitor.Html)["hidClientId"]);
+			Assert.Equal("nina@example.com", PortalClient.Inputs(visitor.Html)["hidEmail"]);
+
+			var other = new PortalClient(site.BaseUrl);
+			other.SetCookie("TorvaLorLiveChatClientId", clientId.ToString());
+			var inputs = PortalClient.Inputs(other.Get(Module + "ClientChat.aspx?mid=2"));
+			Assert.Equal("-1", inputs["hidClientId"]);
+			Assert.Equal("", inputs["hidEmail"]);
 		}
 
 		[Fact]
@@ -132,8 +144,8 @@ namespace Tests.Site
 			Assert.Equal(1L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages WHERE Body = 'All agents are busy.'"));
 
 			last = Convert.ToInt32(site.Scalar("SELECT MAX(MessageId) FROM TorvaLor_LiveChat_Messages"));
-			Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId);
-			Chat("PostMessage", "SessionId=" + sessionId + "&AgentId=" + agentId + "&MessageBody=" + HttpUtility.UrlEncode("How can I help?"));
+			Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId, agentConsole);
+			Chat("PostMessage", "SessionId=" + sessionId + "&AgentId=" + agentId + "&MessageBody=" + HttpUtility.UrlEncode("How can I help?"), agentConsole);
 			var reply = Assert.Single(State(sessionId, last)["Messages"]);
 			Assert.Equal("How can I help?", (string)reply["Body"]);
 			Assert.Equal("Alice A", (string)reply["Name"]);
@@ -162,35 +174,35 @@ namespace Tests.Site
 		{
 			var agentId = LoggedInAgent();
 			Assert.True((bool)site.Scalar("SELECT IsLoggedIn FROM TorvaLor_LiveChat_Agents"));
-			var sessionId = (int)CreateSession()["sessionId"];
+			var sessionId = (int)CreateSession("nina@example.com", "Nina <\\>")["sessionId"];
 
-			var queue = JObject.Parse(Chat("ReloadQueue", "AgentId=" + agentId + "&SessionIds="));
+			var queue = JObject.Parse(Chat("ReloadQueue", "AgentId=" + agentId + "&SessionIds=", agentConsole));
 			Assert.True((bool)queue["newSessions"]);
 			Assert.Equal(sessionId.ToString(), (string)queue["sessionIds"]);
 			var rows = JObject.Parse(visitor.Get(Module + "QueueHandler.ashx?portalId=0"))["rows"];
-			Assert.Equal(new[] { "Nina North", "General", "" }, rows.Single()["cell"].Skip(1).Select(c => (string)c));
+			Assert.Equal(new[] { "Nina <\\> North", "General", "" }, rows.Single()["cell"].Skip(1).Select(c => (string)c));
 
-			var joined = JObject.Parse(Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId));
+			var joined = JObject.Parse(Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId, agentConsole));
 			Assert.False((bool)joined["returningSession"]);
-			Assert.True((bool)JObject.Parse(Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId))["returningSession"]);
+			Assert.True((bool)JObject.Parse(Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId, agentConsole))["returningSession"]);
 			Assert.Empty(JObject.Parse(visitor.Get(Module + "QueueHandler.ashx?portalId=0"))["rows"]);
-			var open = JObject.Parse(Chat("GetOpenSessions", "AgentId=" + agentId))["sessionlist"];
+			var open = JObject.Parse(Chat("GetOpenSessions", "AgentId=" + agentId, agentConsole))["sessionlist"];
 			Assert.Equal(sessionId, (int)open.Single()["SessionId"]);
 
-			Chat("UpdateSession", "SessionId=" + sessionId + "&Notes=" + HttpUtility.UrlEncode("Asked for the bill"));
+			Chat("UpdateSession", "SessionId=" + sessionId + "&Notes=" + HttpUtility.UrlEncode("Asked for the bill"), agentConsole);
 			Assert.Equal("Asked for the bill", site.Scalar("SELECT Notes FROM TorvaLor_LiveChat_Sessions WHERE SessionId = @p0", sessionId));
-			Chat("ReassignSession", "SessionId=" + sessionId);
+			Chat("ReassignSession", "SessionId=" + sessionId, agentConsole);
 			Assert.Equal(DBNull.Value, site.Scalar("SELECT AgentId FROM TorvaLor_LiveChat_Sessions WHERE SessionId = @p0", sessionId));
 			Assert.Contains("Asked for the bill", visitor.Get(Module + "QueueHandler.ashx?portalId=0"));
 
-			Assert.True((bool)JObject.Parse(Chat("CloseSession", "SessionId=" + sessionId))["success"]);
+			Assert.True((bool)JObject.Parse(Chat("CloseSession", "SessionId=" + sessionId, agentConsole))["success"]);
 			var dates = site.Sql("SELECT CreatedDate, ModifiedDate FROM TorvaLor_LiveChat_Sessions WHERE SessionId = @p0", sessionId).Rows[0];
 			Assert.True((DateTime)dates["ModifiedDate"] > (DateTime)dates["CreatedDate"]);
 			Assert.Equal(1L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages WHERE SessionId = @p0 AND Body = 'The chat session has been closed.'", sessionId));
-			var reload = JObject.Parse(Chat("ReloadQueue", "AgentId=" + agentId + "&SessionIds=" + sessionId));
+			var reload = JObject.Parse(Chat("ReloadQueue", "AgentId=" + agentId + "&SessionIds=" + sessionId, agentConsole));
 			Assert.Equal("", (string)reload["sessionIds"]);
 
-			Chat("LogoutAgent", "AgentId=" + agentId);
+			Chat("LogoutAgent", "AgentId=" + agentId, agentConsole);
 			Assert.False((bool)site.Scalar("SELECT IsLoggedIn FROM TorvaLor_LiveChat_Agents"));
 		}
 
@@ -200,19 +212,50 @@ namespace Tests.Site
 			var agentId = LoggedInAgent();
 			var session = CreateSession();
 			var sessionId = (int)session["sessionId"];
-			Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId);
+			Assert.True((bool)JObject.Parse(Chat("EmailSession", "SessionId=" + sessionId + "&Email=" + HttpUtility.UrlEncode("boss@example.com"), agentConsole))["success"]);
+			Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId, agentConsole);
 			Chat("PostMessage", "SessionId=" + sessionId + "&ClientId=" + session["clientId"] + "&MessageBody=Thanks");
 			var mail = Path.Combine(site.Site, "App_Data/Mail");
 			foreach (var file in Directory.GetFiles(mail))
 				File.Delete(file);
 
-			var sent = JObject.Parse(Chat("EmailSession", "SessionId=" + sessionId + "&Email=" + HttpUtility.UrlEncode("boss@example.com")));
+			var sent = JObject.Parse(Chat("EmailSession", "SessionId=" + sessionId + "&Email=" + HttpUtility.UrlEncode("boss@example.com"), agentConsole));
 			Assert.True((bool)sent["success"], (string)sent["result"]);
 			var message = File.ReadAllText(Assert.Single(Directory.GetFiles(mail)));
 			Assert.Contains("boss@example.com", message);
 			Assert.Contains("Client Name:</b> Nina North<br />", message);
 			Assert.Contains("Chat transcription", message);
 			Assert.Contains("Nina N: Thanks", message.Replace("=\r\n", "").Replace("=\n", ""));
+		}
+
+		[Fact]
+		public void OthersCannotActAsTheAgentNorInAnotherVisitorsSession()
+		{
+			var agentId = LoggedInAgent();
+			var session = CreateSession();
+			var sessionId = (int)session["sessionId"];
+			var stranger = new PortalClient(site.BaseUrl, "vera");
+			Chat("LogoutAgent", "AgentId=" + agentId, stranger);
+			Assert.Equal(HttpStatusCode.Forbidden, stranger.StatusCode);
+			Assert.True((bool)site.Scalar("SELECT IsLoggedIn FROM TorvaLor_LiveChat_Agents"));
+			Chat("JoinSession", "SessionId=" + sessionId + "&AgentId=" + agentId);
+			Chat("EmailSession", "SessionId=" + sessionId + "&Email=" + HttpUtility.UrlEncode("me@example.com"));
+			Assert.Equal(HttpStatusCode.Forbidden, visitor.StatusCode);
+			Assert.Equal(DBNull.Value, site.Scalar("SELECT AgentId FROM TorvaLor_LiveChat_Sessions WHERE SessionId = @p0", sessionId));
+			Chat("PostMessage", "SessionId=" + sessionId + "&ClientId=" + session["clientId"] + "&MessageBody=Hello", stranger);
+			Chat("CloseSession", "SessionId=" + sessionId, stranger);
+			Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages WHERE Body = 'Hello'"));
+			Assert.True((bool)site.Scalar("SELECT IsActive FROM TorvaLor_LiveChat_Sessions WHERE SessionId = @p0", sessionId));
+		}
+
+		[Fact]
+		public void ActionsOnAnUnknownSessionReportNoSuccess()
+		{
+			var agentId = LoggedInAgent();
+			Assert.False((bool)JObject.Parse(Chat("JoinSession", "SessionId=999&AgentId=" + agentId, agentConsole))["success"]);
+			Assert.False((bool)JObject.Parse(Chat("ReassignSession", "SessionId=999", agentConsole))["success"]);
+			Chat("CloseSession", "SessionId=999", agentConsole);
+			Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages"));
 		}
 	}
 }

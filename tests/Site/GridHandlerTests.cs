@@ -36,6 +36,7 @@ namespace Tests.Site
 			var page = Grid("AgentHandler.ashx", 1, 2, "", "u.FirstName", "u.FirstName", "desc");
 			Assert.Equal(new[] { "Vera Visitor", "Bob Baker" }, Cells(page, 0));
 			Assert.Equal(new[] { "Logged out", "Logged out" }, Cells(page, 2));
+			Assert.Equal(3, (int)page["total"]);
 			Assert.Equal(new[] { "Alice Archer" }, Cells(Grid("AgentHandler.ashx", 2, 2, "", "u.FirstName", "u.FirstName", "desc"), 0));
 			var search = Grid("AgentHandler.ashx", 1, 10, "Arch", "u.LastName", "a.CreatedDate", "asc");
 			Assert.Equal(new[] { "Alice Archer" }, Cells(search, 0));
@@ -71,6 +72,25 @@ namespace Tests.Site
 			Assert.Equal(new[] { "Closed", "Open" }, Cells(search, 3));
 			Assert.NotEqual("", Cells(search, 1)[0]);
 			Assert.Equal(2, (int)search["total"]);
+		}
+
+		[Fact]
+		public void GridsKeepQuotesAndBackslashesInNames()
+		{
+			site.Sql("UPDATE Users SET LastName = 'Ba\"k\\er' WHERE UserID = 3;" +
+				"INSERT INTO TorvaLor_LiveChat_Agents (PortalId, AgentId, UserId) VALUES (0, 1, 3);" +
+				"INSERT INTO TorvaLor_LiveChat_Sessions (PortalId, AgentId, IsActive, Question) VALUES (0, 1, 1, 'bill');" +
+				"INSERT INTO TorvaLor_LiveChat_Categories (PortalId, Name) VALUES (0, 'The \"B\\C\" desk')");
+			try
+			{
+				Assert.Equal("Bob Ba\"k\\er", Cells(Grid("AgentHandler.ashx", 1, 10, "", "u.FirstName", "u.FirstName", "asc"), 0).Single());
+				Assert.Equal("Bob Ba\"k\\er", Cells(Grid("SessionHandler.ashx", 1, 10, "", "Question", "CreatedDate", "asc"), 2).Single());
+				Assert.Equal("The \"B\\C\" desk", Cells(Grid("CategoryHandler.ashx", 1, 10, "", "Name", "Name", "asc"), 0).Single());
+			}
+			finally
+			{
+				site.Sql("UPDATE Users SET LastName = 'Baker' WHERE UserID = 3");
+			}
 		}
 	}
 }

@@ -147,5 +147,32 @@ namespace Tests.Site
 			Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Sessions"));
 			Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages"));
 		}
+
+		[Fact]
+		public void EditControlsLeaveTheRecordsOfAnotherPortal()
+		{
+			site.Sql("INSERT INTO TorvaLor_LiveChat_Categories (PortalId, Name) VALUES (0, 'Products'), (1, 'Elsewhere');" +
+				"INSERT INTO TorvaLor_LiveChat_Clients (PortalId, FirstName, LastName) VALUES (0, 'Nina', 'North');" +
+				"INSERT INTO TorvaLor_LiveChat_Sessions (PortalId, CategoryId, ClientId, IsActive, Notes) SELECT PortalId, CategoryId, (SELECT MAX(ClientId) FROM TorvaLor_LiveChat_Clients), 0, " +
+				"CASE PortalId WHEN 0 THEN 'ours' ELSE 'theirs' END FROM TorvaLor_LiveChat_Categories;");
+			var categoryId = site.Scalar("SELECT CategoryId FROM TorvaLor_LiveChat_Categories WHERE Name = 'Products'");
+			var otherCategoryId = site.Scalar("SELECT CategoryId FROM TorvaLor_LiveChat_Categories WHERE Name = 'Elsewhere'").ToString();
+			var sessionId = site.Scalar("SELECT SessionId FROM TorvaLor_LiveChat_Sessions WHERE Notes = 'ours'");
+			var otherSessionId = site.Scalar("SELECT SessionId FROM TorvaLor_LiveChat_Sessions WHERE Notes = 'theirs'").ToString();
+			var admin = new PortalClient(site.BaseUrl, "host");
+
+			admin.Get("Default.aspx?tabid=1&ctl=Category&mid=1&CategoryId=" + categoryId);
+			admin.PostBack("ctr1$btnSave", "", new Dictionary<string, string> { ["ctr1$hidCategoryId"] = otherCategoryId, ["ctr1$txtCategoryName"] = "Renamed" });
+			admin.Get("Default.aspx?tabid=1&ctl=Category&mid=1&CategoryId=" + categoryId);
+			admin.PostBack("ctr1$btnDelete", "", new Dictionary<string, string> { ["ctr1$hidCategoryId"] = otherCategoryId });
+			Assert.Equal("Elsewhere", site.Scalar("SELECT Name FROM TorvaLor_LiveChat_Categories WHERE PortalId = 1"));
+			Assert.Equal(1L, site.Scalar("SELECT PortalId FROM TorvaLor_LiveChat_Categories WHERE CategoryId = @p0", otherCategoryId));
+
+			admin.Get("Default.aspx?tabid=1&ctl=Session&mid=1&SessionId=" + sessionId);
+			admin.PostBack("ctr1$btnSave", "", new Dictionary<string, string> { ["ctr1$hidSessionId"] = otherSessionId, ["ctr1$txtNotes"] = "changed" });
+			admin.Get("Default.aspx?tabid=1&ctl=Session&mid=1&SessionId=" + sessionId);
+			admin.PostBack("ctr1$btnDelete", "", new Dictionary<string, string> { ["ctr1$hidSessionId"] = otherSessionId });
+			Assert.Equal("theirs", site.Scalar("SELECT Notes FROM TorvaLor_LiveChat_Sessions WHERE PortalId = 1"));
+		}
 	}
 }

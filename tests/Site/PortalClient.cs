@@ -26,6 +26,11 @@ namespace Tests.Site
 
 		public Uri Url { get; private set; }
 
+		public void SetCookie(string name, string value)
+		{
+			cookies.Add(new Cookie(name, value, "/", new Uri(baseUrl).Host));
+		}
+
 		public string Get(string path)
 		{
 			return Send(path, null);

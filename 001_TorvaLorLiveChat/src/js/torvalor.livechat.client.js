@@ -71,7 +71,6 @@
                 if (!result || !result.success) { alert('The chat could not be started.'); return; }
                 sessionId = result.sessionId;
                 clientId = result.clientId;
-                document.cookie = 'TorvaLorLiveChatClientId=' + clientId + '; path=/; max-age=31536000';
                 field('divQuestions').style.display = 'none';
                 transcript.style.display = '';
                 input.style.display = '';
