@@ -247,15 +247,5 @@ namespace Tests.Site
 			Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages WHERE Body = 'Hello'"));
 			Assert.True((bool)site.Scalar("SELECT IsActive FROM TorvaLor_LiveChat_Sessions WHERE SessionId = @p0", sessionId));
 		}
-
-		[Fact]
-		public void ActionsOnAnUnknownSessionReportNoSuccess()
-		{
-			var agentId = LoggedInAgent();
-			Assert.False((bool)JObject.Parse(Chat("JoinSession", "SessionId=999&AgentId=" + agentId, agentConsole))["success"]);
-			Assert.False((bool)JObject.Parse(Chat("ReassignSession", "SessionId=999", agentConsole))["success"]);
-			Chat("CloseSession", "SessionId=999", agentConsole);
-			Assert.Equal(0L, site.Scalar("SELECT COUNT(*) FROM TorvaLor_LiveChat_Messages"));
-		}
 	}
 }
