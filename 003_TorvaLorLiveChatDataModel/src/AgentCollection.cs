@@ -60,8 +60,9 @@ namespace TorvaLor.LiveChat.DataModel
             a.InnerJoin(u).On(u.UserID == a.UserId);
             a.Where(a.PortalId == searchCriteria.PortalId);
             var items = searchCriteria.Query.Split(' ');
+            var searchColumn = GetColumn(searchCriteria.QueryColumns, a, u);
             foreach (var item in items)
-                a.And(GetColumn(searchCriteria.QueryColumns, a, u).Like("%" + item + "%"));
+                a.And(searchColumn.Like("%" + item + "%"));
             var sortColumn = GetColumn(searchCriteria.SortColumn, a, u);
             a.OrderBy(searchCriteria.SortDirection == esOrderByDirection.Descending ? sortColumn.Descending : sortColumn.Ascending);
 

@@ -54,7 +54,7 @@ namespace TorvaLor.LiveChat.DataModel
                 {
                     // Client names show as first name plus last initial, e.g. "Anna Smith" becomes
                     // "Anna S"; an empty LastName leaves "Anna ".
-                    Name = String.Format("{0} {1}", client.FirstName, String.IsNullOrEmpty(client.LastName) ? String.Empty : client.LastName.Substring(0, 1));
+                    Name = new ClientInfo(client).ShortName;
                 }
             }
         }
