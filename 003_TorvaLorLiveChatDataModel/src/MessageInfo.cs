@@ -8,23 +8,23 @@ namespace TorvaLor.LiveChat.DataModel
     /// </summary>
     public class MessageInfo
     {
-        private int? m;
-        private string n;
-        private int? o;
-        private DateTime? p;
-        private int? q;
-        private string r;
-        private int? s;
-        private int? t;
+        private int? agentId;
+        private string body;
+        private int? clientId;
+        private DateTime? createdDate;
+        private int? messageId;
+        private string name;
+        private int? portalId;
+        private int? sessionId;
 
-        public int? AgentId { get => m; set => m = value; }
-        public string Body { get => n; set => n = value; }
-        public int? ClientId { get => o; set => o = value; }
-        public DateTime? CreatedDate { get => p; set => p = value; }
-        public int? MessageId { get => q; set => q = value; }
-        public string Name { get => r; set => r = value; }
-        public int? PortalId { get => s; set => s = value; }
-        public int? SessionId { get => t; set => t = value; }
+        public int? AgentId { get => agentId; set => agentId = value; }
+        public string Body { get => body; set => body = value; }
+        public int? ClientId { get => clientId; set => clientId = value; }
+        public DateTime? CreatedDate { get => createdDate; set => createdDate = value; }
+        public int? MessageId { get => messageId; set => messageId = value; }
+        public string Name { get => name; set => name = value; }
+        public int? PortalId { get => portalId; set => portalId = value; }
+        public int? SessionId { get => sessionId; set => sessionId = value; }
 
         public MessageInfo(Message message)
         {
