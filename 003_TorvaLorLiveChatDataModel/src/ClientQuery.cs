@@ -27,7 +27,7 @@ namespace TorvaLor.LiveChat.DataModel
 		// Explicit casts to and from the query's XML form
 		public static explicit operator string(ClientQuery query)
 		{
-			return (string)EntitySpaces.DynamicQuery.esDynamicQuerySerializable.SerializeHelper.ToXml(query);
+			return EntitySpaces.DynamicQuery.esDynamicQuerySerializable.SerializeHelper.ToXml(query);
 		}
 
  		/// <summary>

@@ -50,8 +50,7 @@ namespace TorvaLor.LiveChat.DataModel
 			/// </summary>
 			public static implicit operator MessageCollectionWCFPacket(MessageCollection collection)
 			{
-				var instance = new MessageCollectionWCFPacket { Collection = collection };
-				return instance;
+				return new MessageCollectionWCFPacket { Collection = collection };
 			}
 			#endregion
 		}

@@ -132,7 +132,7 @@ namespace TorvaLor.LiveChat.DataModel
 			MapToMeta map = mapDelegates[mapName];
 			
 			if (map != null)
-				return map((string)mapName);
+				return map(mapName);
 			else 
 				return null;
 		}
