@@ -31,7 +31,7 @@ namespace TorvaLor.LiveChat
             get { return false; }
         }
 
-        private static FlexigridSearchCriteria BuildSessionSearchCriteria(HttpRequest request)
+        private static FlexigridSearchCriteria BuildSearchCriteria(HttpRequest request)
         {
             FlexigridSearchCriteria searchCriteria = new FlexigridSearchCriteria();
 
@@ -60,7 +60,7 @@ namespace TorvaLor.LiveChat
             string json = string.Empty;
             string rows = string.Empty;
 
-            FlexigridSearchCriteria searchCriteria = BuildSessionSearchCriteria(request);
+            FlexigridSearchCriteria searchCriteria = BuildSearchCriteria(request);
 
             var agents = AgentCollection.Search(searchCriteria);
             var total = AgentCollection.GetTotal(searchCriteria);

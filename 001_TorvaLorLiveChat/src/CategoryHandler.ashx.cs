@@ -29,7 +29,7 @@ namespace TorvaLor.LiveChat
             get { return false; }
         }
 
-        private static FlexigridSearchCriteria BuildSessionSearchCriteria(HttpRequest request)
+        private static FlexigridSearchCriteria BuildSearchCriteria(HttpRequest request)
         {
             FlexigridSearchCriteria searchCriteria = new FlexigridSearchCriteria();
 
@@ -57,7 +57,7 @@ namespace TorvaLor.LiveChat
             string json = string.Empty;
             string rows = string.Empty;
 
-            FlexigridSearchCriteria searchCriteria = BuildSessionSearchCriteria(request);
+            FlexigridSearchCriteria searchCriteria = BuildSearchCriteria(request);
 
             var categories = CategoryCollection.Search(searchCriteria);
             var total = CategoryCollection.GetTotal(searchCriteria);

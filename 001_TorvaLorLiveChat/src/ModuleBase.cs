@@ -57,12 +57,12 @@ namespace TorvaLor.LiveChat
 
         protected bool IsAuthenticatedEditor()
         {
-            string symbol;
-            string[] stringArray = ModuleConfiguration.AuthorizedEditRoles.Split(new[] { ';' });
-            for (int i = 0; i < stringArray.Length; i++)
+            string role;
+            string[] roles = ModuleConfiguration.AuthorizedEditRoles.Split(new[] { ';' });
+            for (int i = 0; i < roles.Length; i++)
             {
-                symbol = stringArray[i];
-                if (UserInfo.IsInRole(symbol)) 
+                role = roles[i];
+                if (UserInfo.IsInRole(role)) 
                     return true;
             }
 
