@@ -14,18 +14,18 @@ export MONO_IOMAP=all
 mkdir -p "$SITE/bin" "$SITE/App_Data/Mail" "$SITE/DesktopModules/TorvaLor-LiveSupport" "$SITE/run"
 cp stubs/DotNetNuke/site/Default.aspx stubs/DotNetNuke/site/Login.aspx stubs/DotNetNuke/site/Portal.config "$SITE/"
 sed "s|@SITE@|$SITE|g" stubs/DotNetNuke/site/web.config > "$SITE/web.config"
-cp 001_TorvaLorLiveChat/bin/Debug/net48/*.dll "$SITE/bin/"
-for part in 004_TorvaLorMapsMaps; do
+cp TorvaLor.LiveChat/bin/Debug/net48/*.dll "$SITE/bin/"
+for part in TorvaLor.Maps.Maps; do
 	[ -d "$part/bin/Debug/net48" ] && cp "$part"/bin/Debug/net48/*.dll "$SITE/bin/"
 done
-cp 001_TorvaLorLiveChat/src/*.ascx 001_TorvaLorLiveChat/src/*.aspx 001_TorvaLorLiveChat/src/*.ashx 001_TorvaLorLiveChat/src/*.css "$SITE/DesktopModules/TorvaLor-LiveSupport/" 2>/dev/null || true
-[ -d 001_TorvaLorLiveChat/src/js ] && cp -r 001_TorvaLorLiveChat/src/js "$SITE/DesktopModules/TorvaLor-LiveSupport/"
-if [ -d 004_TorvaLorMapsMaps/src ] && ls 004_TorvaLorMapsMaps/src/*.ascx >/dev/null 2>&1; then
+cp TorvaLor.LiveChat/src/*.ascx TorvaLor.LiveChat/src/*.aspx TorvaLor.LiveChat/src/*.ashx TorvaLor.LiveChat/src/*.css "$SITE/DesktopModules/TorvaLor-LiveSupport/" 2>/dev/null || true
+[ -d TorvaLor.LiveChat/src/js ] && cp -r TorvaLor.LiveChat/src/js "$SITE/DesktopModules/TorvaLor-LiveSupport/"
+if [ -d TorvaLor.Maps.Maps/src ] && ls TorvaLor.Maps.Maps/src/*.ascx >/dev/null 2>&1; then
 	mkdir -p "$SITE/DesktopModules/TorvaLor-Maps"
-	cp 004_TorvaLorMapsMaps/src/*.ascx "$SITE/DesktopModules/TorvaLor-Maps/"
+	cp TorvaLor.Maps.Maps/src/*.ascx "$SITE/DesktopModules/TorvaLor-Maps/"
 fi
 if [ ! -f "$SITE/App_Data/site.db" ]; then
-	cat 003_TorvaLorLiveChatDataModel/src/TorvaLorLiveChat.sql stubs/DotNetNuke/site/Users.sql | sqlite3 "$SITE/App_Data/site.db"
+	cat TorvaLor.LiveChat.DataModel/src/TorvaLorLiveChat.sql stubs/DotNetNuke/site/Users.sql | sqlite3 "$SITE/App_Data/site.db"
 fi
 
 cat > "$SITE/run/nginx.conf" <<CONF
